@@ -96,6 +96,43 @@ public partial class SmortPupsMain : BepInEx.BaseUnityPlugin
         // This hook only passes through to orig.
         orig(self, type, ancestor, tileResistances, connectionResistances, defaultRelationship);
     }
+
+    private void SlugNPCAIctor(On.MoreSlugcats.SlugNPCAI.orig_Update orig, MoreSlugcats.SlugNPCAI self)
+    {
+        orig(self);
+        var data = self.cat.GetCustomData();
+        data.timeSinceJump++;
+        if (self.creature.controlled || self.cat.room == null) return;
+        var pos = self.cat.mainBodyChunk.pos;
+        if (!data.doingJump)
+        {
+            // jump up the next connection of the path where it is a DoubleReachUp
+            var connection = (self.pathFinder as StandardPather)?.FollowPath(self.cat.room.GetWorldCoordinate(pos), true);
+            if (connection != null && connection.type == MovementConnection.MovementType.DoubleReachUp)
+            {
+                var end = self.cat.room.MiddleOfTile(connection.destinationCoord);
+                data.currJump = new JumpConnection(self.cat.room, pos, end, (end - pos).magnitude, false, false, true);
+                data.doingJump = true;
+                data.doingJumpTime = 0;
+                data.timeSinceJump = 0;
+                data.reachedend = false;
+            }
+        }
+        if (data.doingJump)
+        {
+            data.doingJumpTime++;
+            // hold up and toward the end, and jump for the first ticks
+            self.cat.input[0].y = 1;
+            self.cat.input[0].x = Math.Sign(data.currJump.endpos.x - pos.x);
+            self.cat.input[0].jmp = data.doingJumpTime <= 10;
+            if ((data.currJump.endpos - pos).magnitude < 20f) data.reachedend = true;
+            if (data.reachedend || data.doingJumpTime >= 40)
+            {
+                data.doingJump = false;
+                data.currJump = null;
+            }
+        }
+    }
     
     /// <summary>
     /// This runs after the game's own decision and may override it with GrabItem. It is skipped
