@@ -141,9 +141,9 @@ public partial class SmortPupsMain : BepInEx.BaseUnityPlugin
     private void DecideBehaviorctor(On.MoreSlugcats.SlugNPCAI.orig_DecideBehavior orig, MoreSlugcats.SlugNPCAI self)
     {
         orig(self);
-        var temp = self.behaviorType == MoreSlugcats.SlugNPCAI.BehaviorType.OnHead ||
-                   self.behaviorType == MoreSlugcats.SlugNPCAI.BehaviorType.BeingHeld;
-        if(!self.creature.controlled && !temp && !self.IsFull)
+        var carried = self.behaviorType == MoreSlugcats.SlugNPCAI.BehaviorType.OnHead ||
+                      self.behaviorType == MoreSlugcats.SlugNPCAI.BehaviorType.BeingHeld;
+        if(!self.creature.controlled && !carried && !self.IsFull)
         {
             //search for food if comfortable
             if (self.behaviorType == MoreSlugcats.SlugNPCAI.BehaviorType.Idle || (self.behaviorType == MoreSlugcats.SlugNPCAI.BehaviorType.GrabItem && self.grabTarget != null && self.WantsToEatThis(self.grabTarget) && !self.HoldingThis(self.grabTarget)) || (self.behaviorType == MoreSlugcats.SlugNPCAI.BehaviorType.Attacking && self.AttackingPrey()))
@@ -152,9 +152,9 @@ public partial class SmortPupsMain : BepInEx.BaseUnityPlugin
                 if (self.cat.grasps[0] == null || !self.WantsToEatThis(self.cat.grasps[0].grabbed))
                 {
                     //check if it is eating already
-                    float num = 0f;
-                    float num2 = 0f;
-                    PhysicalObject physicalObject = null;
+                    float preyScore = 0f;
+                    float bestScore = 0f;
+                    PhysicalObject bestItem = null;
 
                     // The current prey's score sets the bar that an item has to beat. Without prey
                     // the bar is 0.
@@ -166,7 +166,7 @@ public partial class SmortPupsMain : BepInEx.BaseUnityPlugin
                         float prefvalue = food != MoreSlugcats.SlugNPCAI.Food.NotCounted ? food.Index == -1 ? 0 : self.foodPreference[food.Index] : 0;
                         // Closeness falls linearly to 0 at 2000 units and is then scaled by 1 +
                         // preference. Prey 1000 away with preference 0 scores 0.5.
-                        num = Mathf.Max(1f - (self.preyTracker.MostAttractivePrey.representedCreature.realizedCreature.mainBodyChunk.pos - self.cat.mainBodyChunk.pos).magnitude / 2000f, 0f) * (1f + prefvalue);
+                        preyScore = Mathf.Max(1f - (self.preyTracker.MostAttractivePrey.representedCreature.realizedCreature.mainBodyChunk.pos - self.cat.mainBodyChunk.pos).magnitude / 2000f, 0f) * (1f + prefvalue);
                     }
                     for (int i = 0; i < self.itemTracker.ItemCount; i++)
                     {
@@ -181,21 +181,21 @@ public partial class SmortPupsMain : BepInEx.BaseUnityPlugin
                             float prefvalue = food != MoreSlugcats.SlugNPCAI.Food.NotCounted ? food.Index == -1 ? 0 : self.foodPreference[food.Index] : 0;
                             // For example, an item 500 away with preference 0.5 scores 0.75 * 1.5
                             // = 1.125, which beats that prey.
-                            float num3 = Mathf.Max(1f - (repitem.representedItem.realizedObject.firstChunk.pos - self.cat.mainBodyChunk.pos).magnitude / 2000f, 0f) * (1f + prefvalue);
+                            float score = Mathf.Max(1f - (repitem.representedItem.realizedObject.firstChunk.pos - self.cat.mainBodyChunk.pos).magnitude / 2000f, 0f) * (1f + prefvalue);
 
                             // With a strict comparison, ties keep the earlier item. Items scoring
                             // 0 or less are never picked.
-                            if (num3 > num2) 
+                            if (score > bestScore) 
                             {
-                                physicalObject = repitem.representedItem.realizedObject;
-                                num2 = num3;
+                                bestItem = repitem.representedItem.realizedObject;
+                                bestScore = score;
                             }
                         }
                     }
                     // The target only switches when the best item outscores the current prey.
-                    if (num2 > num && physicalObject != null)
+                    if (bestScore > preyScore && bestItem != null)
                     {
-                        self.grabTarget = physicalObject;
+                        self.grabTarget = bestItem;
                         self.behaviorType = MoreSlugcats.SlugNPCAI.BehaviorType.GrabItem;
                     }
                 }
