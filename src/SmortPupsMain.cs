@@ -85,9 +85,8 @@ public partial class SmortPupsMain : BepInEx.BaseUnityPlugin
             tempCreatureTemplates[tempCreatureTemplates.Count - 1].waterRelationship = CreatureTemplate.WaterRelationship.Amphibious;
             // This only logs a water-movement check against the new template. Nothing reads the
             // result.
-            var temp = 
-                tempCreatureTemplates[tempCreatureTemplates.Count - 1].MovementLegalInRelationToWater(true, true) ? "is amphibious" : "is not amphibious";
-            Logger.LogMessage("slugpup " + temp);
+            Logger.LogMessage("slugpup " +
+                (tempCreatureTemplates[tempCreatureTemplates.Count - 1].MovementLegalInRelationToWater(true, true) ? "is amphibious" : "is not amphibious"));
         }
     }
 
